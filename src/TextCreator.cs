@@ -136,7 +136,6 @@ namespace TableCreator {
             if(str!="") {
                 ((TableCreator)Owner).text[index] = TextBox.Text;
                 ((TableCreator)Owner).textFont[index] = new Font("Ariel", (int)StringSize.Value);
-                ((TableCreator)Owner).textSize.Add(new Point(0, 0));
             }
             else {
                 ((TableCreator)Owner).text.Add(TextBox.Text);

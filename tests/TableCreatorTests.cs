@@ -181,8 +181,9 @@ namespace TableCreator.Tests
                 f =>
                 {
                     Assert.Equal(new[] { "Title" }, f.text.Cast<string>());
-                    Assert.Equal(12f, ((Font)f.textFont[0]).Size);
+                    Assert.Equal(12f, ((Font)Assert.Single(f.textFont)).Size);
                     Assert.Equal(new[] { new Point(10, 10) }, Points(f.textCoordinate));
+                    Assert.Single(f.textSize);
                 });
         }
 
