@@ -115,6 +115,17 @@ namespace TableCreator.Tests
             return list.Cast<Point>().ToArray();
         }
 
+        /// <summary>
+        /// One label with this string and size at (10,10), and one entry in each of the four text lists.
+        /// </summary>
+        static void AssertOneText(TableCreator f, string text, float size)
+        {
+            Assert.Equal(new[] { text }, f.text.Cast<string>());
+            Assert.Equal(size, ((Font)Assert.Single(f.textFont)).Size);
+            Assert.Equal(new[] { new Point(10, 10) }, Points(f.textCoordinate));
+            Assert.Single(f.textSize);
+        }
+
         static string Temp(string extension)
         {
             return Path.Combine(Path.GetTempPath(), Guid.NewGuid() + extension);
@@ -157,13 +168,7 @@ namespace TableCreator.Tests
         [Fact]
         public void AddTextPutsALabelAtTheCorner()
         {
-            Run(1, 1, Click("menuAdd", "menuAddText"), AddText("Name", 20), f =>
-            {
-                Assert.Equal(new[] { "Name" }, f.text.Cast<string>());
-                Assert.Equal(20f, ((Font)Assert.Single(f.textFont)).Size);
-                Assert.Equal(new[] { new Point(10, 10) }, Points(f.textCoordinate));
-                Assert.Single(f.textSize);
-            });
+            Run(1, 1, Click("menuAdd", "menuAddText"), AddText("Name", 20), f => AssertOneText(f, "Name", 20f));
         }
 
         [Fact]
@@ -177,14 +182,7 @@ namespace TableCreator.Tests
                     Assert.Equal("Name", dialog.Controls["TextBox"].Text);
                     Assert.Equal(14m, ((NumericUpDown)dialog.Controls["StringSize"]).Value);
                 },
-                AddText("Title", 12),
-                f =>
-                {
-                    Assert.Equal(new[] { "Title" }, f.text.Cast<string>());
-                    Assert.Equal(12f, ((Font)Assert.Single(f.textFont)).Size);
-                    Assert.Equal(new[] { new Point(10, 10) }, Points(f.textCoordinate));
-                    Assert.Single(f.textSize);
-                });
+                AddText("Title", 12), f => AssertOneText(f, "Title", 12f));
         }
 
         [Fact]
