@@ -561,6 +561,9 @@ namespace TableCreator
                     Refresh();
                     break;
             }
+            // A press that reserved a point pair but started some other drag, or reserved two at
+            // the page's corner, leaves points past the committed ones: they are dropped.
+            linesCoordinate.RemoveRange(linesCoordinateSize, linesCoordinate.Count - linesCoordinateSize);
             // Any button release ends the drag, so MouseMove goes back to hover testing.
             mouse = "other";
         }
@@ -595,12 +598,14 @@ namespace TableCreator
             Graphics gfx = Graphics.FromImage(bmp);
             // Copies pixels from the screen, so the page must be visible and uncovered. The
             // capture runs before the file dialog opens, so the dialog never appears in the image.
-            // With pictureBox1 at Y 24 the source top is 46.
-            gfx.CopyFromScreen(startPoint, pictureBox1.Location.Y * 2 - 2, 0, 0, size, CopyPixelOperation.SourceCopy);
+            // The page's corner is turned from pictureBox1's coordinates into the screen's.
+            gfx.CopyFromScreen(pictureBox1.PointToScreen(new Point(startPoint, 0)), Point.Empty, size, CopyPixelOperation.SourceCopy);
+            gfx.Dispose();
             if (importImage.ShowDialog() == DialogResult.OK)
             {
                 bmp.Save(importImage.FileName);
             }
+            bmp.Dispose();
         }
 
         /// <summary>
@@ -643,9 +648,9 @@ namespace TableCreator
                 streamWriter.Write("|");
                 for (int i = 0; i < text.Count; i++)
                 {
-                    // Strings are written as they are, so any "~" or "|" inside one is read back
-                    // as a separator.
-                    streamWriter.Write((string)text[i]);
+                    // A "\" goes before each "\", "~" and "|" inside a string, so none of them is
+                    // read back as a separator.
+                    streamWriter.Write(((string)text[i]).Replace("\\", "\\\\").Replace("~", "\\~").Replace("|", "\\|"));
                     streamWriter.Write("~");
                 }
                 streamWriter.Write("|");
@@ -677,9 +682,27 @@ namespace TableCreator
                 Refresh();
                 fileStream = new FileStream(openFileDialog.FileName, FileMode.Open);
                 streamReader = new StreamReader(fileStream);
-                Parsing(streamReader.ReadToEnd());
+                try
+                {
+                    Parsing(streamReader.ReadToEnd());
+                }
+                catch (Exception ex) when (ex is FormatException || ex is OverflowException)
+                {
+                    // Not a saved table: what was read before the bad number is dropped, so the
+                    // lists stay parallel and the page is left empty.
+                    linesCoordinateSize = 0;
+                    linesCoordinate.Clear();
+                    text.Clear();
+                    textFont.Clear();
+                    textCoordinate.Clear();
+                    textSize.Clear();
+                    MessageBox.Show(this, "The file is not a saved table.", "Open");
+                }
+                finally
+                {
+                    streamReader.Close();
+                }
                 Refresh();
-                streamReader.Close();
             }
         }
 
@@ -696,6 +719,12 @@ namespace TableCreator
             string temp = "";
             for (int i = 0; i < s.Length; i++)
             {
+                // In the strings section a "\" keeps the character after it as part of the text.
+                if (state == 3 && s[i] == '\\' && i + 1 < s.Length)
+                {
+                    temp += s[++i];
+                    continue;
+                }
                 temp += s[i];
                 switch (state)
                 {

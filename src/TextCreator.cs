@@ -135,6 +135,7 @@ namespace TableCreator {
             // to every owner list, at (10,10), so the lists keep matching indices.
             if(str!="") {
                 ((TableCreator)Owner).text[index] = TextBox.Text;
+                ((Font)((TableCreator)Owner).textFont[index]).Dispose();
                 ((TableCreator)Owner).textFont[index] = new Font("Ariel", (int)StringSize.Value);
             }
             else {

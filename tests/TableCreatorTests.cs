@@ -45,6 +45,7 @@ namespace TableCreator.Tests
             Application.Run(f);
             timer.Dispose();
             if (failure != null) ExceptionDispatchInfo.Capture(failure).Throw();
+            Assert.True(next > steps.Length, "The program ended before its last step.");
         }
 
         static T Top<T>() where T : Form
@@ -126,9 +127,13 @@ namespace TableCreator.Tests
             Assert.Single(f.textSize);
         }
 
+        /// <summary>
+        /// A file in a folder of its own: with other pictures beside it, accepting Mono's file
+        /// dialog was seen to hang the run.
+        /// </summary>
         static string Temp(string extension)
         {
-            return Path.Combine(Path.GetTempPath(), Guid.NewGuid() + extension);
+            return Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName, "table" + extension);
         }
 
         [Fact]
@@ -254,14 +259,14 @@ namespace TableCreator.Tests
             string name = Temp(".tc");
             Point[] lines = null;
             Point size = Point.Empty;
-            Run(3, 4, Click("menuAdd", "menuAddText"), AddText("A", 12),
+            Run(3, 4, Click("menuAdd", "menuAddText"), AddText(@"A~B|C\", 12),
                 Choose(f => f.saveFileDialog, name, "menuSaveAs"), Accept,
                 f =>
                 {
                     lines = Points(f.linesCoordinate);
                     size = (Point)f.textSize[0];
                     Assert.Equal(string.Concat(lines.Select(p => p.X + "~" + p.Y + "~"))
-                        + "|10~10~|" + size.X + "~" + size.Y + "~|A~|12~", File.ReadAllText(name));
+                        + "|10~10~|" + size.X + "~" + size.Y + @"~|A\~B\|C\\~|12~", File.ReadAllText(name));
                 },
                 Click("menuFile", "menuCreateNew"), Create(1, 1),
                 Choose(f => f.openFileDialog, name, "menuOpen"), Accept,
@@ -269,26 +274,31 @@ namespace TableCreator.Tests
                 {
                     Assert.Equal(lines, Points(f.linesCoordinate));
                     Assert.Equal(10, f.linesCoordinateSize);
-                    Assert.Equal(new[] { "A" }, f.text.Cast<string>());
+                    Assert.Equal(new[] { @"A~B|C\" }, f.text.Cast<string>());
                     Assert.Equal(new[] { new Point(10, 10) }, Points(f.textCoordinate));
                     Assert.Equal(new[] { size }, Points(f.textSize));
                     Assert.Equal(12f, ((Font)Assert.Single(f.textFont)).Size);
                 });
-            File.Delete(name);
+            Directory.Delete(Path.GetDirectoryName(name), true);
         }
 
         [Fact]
         public void ImportWritesAnImageOfThePage()
         {
             string name = Temp(".bmp");
-            Run(1, 1, Choose(f => f.importImage, name, "menuImport"), Accept, f =>
+            // The capture copies the screen, so the page is painted first.
+            Run(1, 1, f => f.Refresh(), Choose(f => f.importImage, name, "menuImport"), Accept, f =>
             {
-                using (Image image = Image.FromFile(name))
+                using (Bitmap image = new Bitmap(name))
                 {
                     Assert.Equal(new Size(f.width, f.height - 28), image.Size);
+                    // The page's border is the picture's first row and column.
+                    Assert.Equal(Color.Black.ToArgb(), image.GetPixel(image.Width / 2, 0).ToArgb());
+                    Assert.Equal(Color.Black.ToArgb(), image.GetPixel(0, image.Height / 2).ToArgb());
+                    Assert.NotEqual(Color.Black.ToArgb(), image.GetPixel(image.Width / 2, image.Height / 2).ToArgb());
                 }
             });
-            File.Delete(name);
+            Directory.Delete(Path.GetDirectoryName(name), true);
         }
 
         [Fact]
@@ -300,6 +310,23 @@ namespace TableCreator.Tests
                 Assert.Contains("TableCreator", info.Controls["labelInfo"].Text);
                 info.Close();
             });
+        }
+
+        [Fact]
+        public void OpenOfAFileThatIsNoTableSaysSoAndLeavesAnEmptyPage()
+        {
+            string name = Temp(".tc");
+            File.WriteAllText(name, "1~2~3~x~|");
+            // The second Accept answers the message that the file is no table.
+            Run(3, 4, Choose(f => f.openFileDialog, name, "menuOpen"), Accept, Accept,
+                f =>
+                {
+                    Assert.Equal(0, f.linesCoordinateSize);
+                    Assert.Empty(f.linesCoordinate);
+                    // The file was closed.
+                    File.Open(name, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
+                });
+            Directory.Delete(Path.GetDirectoryName(name), true);
         }
 
         [Fact]
