@@ -390,9 +390,7 @@ namespace TableCreator
                 // The text's top-left corner follows the pointer.
                 case "text":
                     pictureBox1.Cursor = Cursors.SizeAll;
-                    p1 = (Point)textCoordinate[textCoordinateIndex];
-                    p1 = new Point(e.X, e.Y);
-                    textCoordinate[textCoordinateIndex] = p1;
+                    textCoordinate[textCoordinateIndex] = new Point(e.X, e.Y);
                     Refresh();
                     break;
                 // Hover only. Later checks overwrite the cursor, so a line end (3-pixel box) wins
