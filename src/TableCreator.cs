@@ -224,7 +224,7 @@ namespace TableCreator
         /// Обязательная переменная конструктора.
         /// </summary>
         private System.ComponentModel.IContainer components = null;
-                public TableCreator()
+        public TableCreator()
         {
             this.InitializeComponent();
         }
